@@ -1,0 +1,11 @@
+using System;
+
+namespace GWOPObj
+{
+    public class CDataPozycja
+    {
+        public DateTime? DATA { get; set; }
+        public DateTime? DATA_OD { get; set; }
+        public DateTime? DATA_DO { get; set; }
+    }
+}
