@@ -571,7 +571,7 @@ namespace GWOP2Excel
         {
             string saveLocation = Assembly.GetExecutingAssembly().Location;
             saveLocation = Path.GetDirectoryName(saveLocation);
-            DirectoryInfo di = new DirectoryInfo(saveLocation + "\\Template");
+            DirectoryInfo di = new DirectoryInfo(Path.Combine(saveLocation, "Template"));
             FileInfo[] oFileInfo = di.GetFiles(fileName);
 
             foreach (FileInfo fi in oFileInfo)
