@@ -880,6 +880,8 @@ namespace GWOP2Excel
 
         public void LoadFileAsync(object sender, DoWorkEventArgs e)
         {
+            object[] argumenty = (object[])e.Argument;
+            e.Result = ImportZestawieniaDokumentow((string)argumenty[0], (CWniosek)argumenty[1], (CSlownik)argumenty[2], (BackgroundWorker)sender);
         }
 
         public static Boolean CheckDecimal(string str) // W CELU KONWERSJI KOMORKI Z EXCELA TYPU TEKST NA TYP DECIMAL (DZIEJE SIE TAK GDY KWOTA NIE POSIADA SEPARATORA TYSIECY)
