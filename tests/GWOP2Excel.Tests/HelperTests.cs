@@ -42,8 +42,14 @@ namespace GWOP2Excel.Tests
             CWniosek wniosek = Dane.WniosekZNaglowkami();
             BackgroundWorker worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
             worker.DoWork += new Helper().LoadFileAsync;
-            int postep = 0;
-            worker.ProgressChanged += (s, e) => postep = Math.Max(postep, e.ProgressPercentage);
+            ManualResetEvent calosc = new ManualResetEvent(false);
+            worker.ProgressChanged += (s, e) =>
+            {
+                if (e.ProgressPercentage == 100)
+                {
+                    calosc.Set();
+                }
+            };
             ImportExcelValidator wynik = null;
             ManualResetEvent koniec = new ManualResetEvent(false);
             worker.RunWorkerCompleted += (s, e) =>
@@ -57,7 +63,7 @@ namespace GWOP2Excel.Tests
             Assert.False(wynik.UnexpectedError, wynik.ErrorMessage);
             Assert.Empty(wynik.errorList);
             Assert.Equal(3, wynik.ZaimportowanePozycje);
-            Assert.Equal(100, postep);
+            Assert.True(calosc.WaitOne(30000));
             Assert.Equal(zrodlo.ZestawienieDokumentow.Count, wniosek.ZestawienieDokumentow.Count);
             for (int i = 0; i < zrodlo.ZestawienieDokumentow.Count; i++)
             {
