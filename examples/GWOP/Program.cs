@@ -88,50 +88,33 @@ namespace GWOP
             wniosek.ZestawienieDokumentow.Add(new CZestawienieDokumentowPozycja { FLAGA_KOSZTY_POSREDNIE_NAGLOWEK = true, ZADANIE_TEKST = "Koszty pośrednie" });
         }
 
+        static void Dokument(CZestawienieDokumentowPozycja d, string numer, string numerInny, DateTime wystawiony, string zaplata, string nazwa,
+            string cross, string zlecone, decimal brutto, decimal netto, decimal kwal, decimal vat, string zrodla)
+        {
+            d.NUMER_DOKUMENTU = numer;
+            d.NUMER_INNY = numerInny;
+            d.DOKUMENT_DATA_WYSTAWIENIA = wystawiony;
+            d.DATA_ZAPLATY_TEKST_2_XLS = zaplata;
+            d.NAZWA_TOWARU = nazwa;
+            d.CROSS_FINANCING_2_XLS = cross;
+            d.ZADANIA_ZLECONE_2_XLS = zlecone;
+            d.KWOTA_BRUTTO = brutto;
+            d.KWOTA_NETTO = netto;
+            d.KWOTA_KWAL = kwal;
+            d.KWOTA_VAT = vat;
+            d.ZRODLA_FINANSOWANIA = zrodla;
+        }
+
         static CWniosek UtworzWniosek()
         {
             CWniosek wniosek = new CWniosek();
             DodajNaglowki(wniosek);
-            CZestawienieDokumentowPozycja d = wniosek.DodajDokumentDoZestawienia(wniosek.ZestawienieDokumentow[0]);
-            d.NUMER_DOKUMENTU = "FV/12/2024";
-            d.NUMER_INNY = "K/001";
-            d.DOKUMENT_DATA_WYSTAWIENIA = new DateTime(2024, 3, 4);
-            d.DATA_ZAPLATY_TEKST_2_XLS = "2024-03-11";
-            d.NAZWA_TOWARU = "Szkolenie spawacza";
-            d.CROSS_FINANCING_2_XLS = "N";
-            d.ZADANIA_ZLECONE_2_XLS = "T";
-            d.KWOTA_BRUTTO = 1230m;
-            d.KWOTA_NETTO = 1000m;
-            d.KWOTA_KWAL = 1230m;
-            d.KWOTA_VAT = 230m;
-            d.ZRODLA_FINANSOWANIA = "EFS";
-
-            d = wniosek.DodajDokumentDoZestawienia(wniosek.ZestawienieDokumentow[2]);
-            d.NUMER_DOKUMENTU = "LP/2024/03";
-            d.NUMER_INNY = "K/002";
-            d.DOKUMENT_DATA_WYSTAWIENIA = new DateTime(2024, 3, 31);
-            d.DATA_ZAPLATY_TEKST_2_XLS = "2024-01-01 - 2024-03-31; 2024-04-05";
-            d.NAZWA_TOWARU = "Wynagrodzenie doradcy";
-            d.CROSS_FINANCING_2_XLS = "T";
-            d.ZADANIA_ZLECONE_2_XLS = "N";
-            d.KWOTA_BRUTTO = 4500.5m;
-            d.KWOTA_NETTO = 4500.5m;
-            d.KWOTA_KWAL = 4000.25m;
-            d.KWOTA_VAT = 0m;
-            d.ZRODLA_FINANSOWANIA = "BP";
-
-            d = wniosek.DodajDokumentDoKosztowPosrednich(wniosek.ZestawienieDokumentow[4]);
-            d.NUMER_DOKUMENTU = "FV/7/2024";
-            d.NUMER_INNY = "K/003";
-            d.DOKUMENT_DATA_WYSTAWIENIA = new DateTime(2024, 2, 15);
-            d.NAZWA_TOWARU = "Czynsz biura projektu";
-            d.CROSS_FINANCING_2_XLS = "N";
-            d.ZADANIA_ZLECONE_2_XLS = "N";
-            d.KWOTA_BRUTTO = 615m;
-            d.KWOTA_NETTO = 500m;
-            d.KWOTA_KWAL = 615m;
-            d.KWOTA_VAT = 115m;
-            d.ZRODLA_FINANSOWANIA = "JST";
+            Dokument(wniosek.DodajDokumentDoZestawienia(wniosek.ZestawienieDokumentow[0]), "FV/12/2024", "K/001", new DateTime(2024, 3, 4), "2024-03-11",
+                "Szkolenie spawacza", "N", "T", 1230m, 1000m, 1230m, 230m, "EFS");
+            Dokument(wniosek.DodajDokumentDoZestawienia(wniosek.ZestawienieDokumentow[2]), "LP/2024/03", "K/002", new DateTime(2024, 3, 31), "2024-01-01 - 2024-03-31; 2024-04-05",
+                "Wynagrodzenie doradcy", "T", "N", 4500.5m, 4500.5m, 4000.25m, 0m, "BP");
+            Dokument(wniosek.DodajDokumentDoKosztowPosrednich(wniosek.ZestawienieDokumentow[4]), "FV/7/2024", "K/003", new DateTime(2024, 2, 15), "",
+                "Czynsz biura projektu", "N", "N", 615m, 500m, 615m, 115m, "JST");
 
             wniosek.Pozycje_Zal2_1a.Add(new CZal2_1aPozycja { PARENT = wniosek, Okres = "w okresie rozliczeniowym", Rozpoczely_K = 12, Rozpoczely_M = 8, Zakonczyly_K = 5, Zakonczyly_M = 3, Przerwaly_K = 1 });
             wniosek.Pozycje_Zal2_1a.Add(new CZal2_1aPozycja { PARENT = wniosek, Okres = "od początku realizacji projektu", Rozpoczely_K = 20, Rozpoczely_M = 15, Zakonczyly_K = 9, Zakonczyly_M = 6, Przerwaly_M = 2 });
