@@ -149,8 +149,36 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
+        /// <summary>
+        /// Jak w Excelu: pierwsza niepusta wartość zakresu (wierszami, od lewej) trafia do lewej górnej komórki, pozostałe są czyszczone
+        /// </summary>
         public void Merge(object Across)
         {
+            object wartosc = null;
+            ICellStyle styl = null;
+            for (int wiersz = Wiersz1 - 1; wiersz < Wiersz2; wiersz++)
+            {
+                IRow rzad = arkusz.GetRow(wiersz);
+                for (int kolumna = Kolumna1 - 1; rzad != null && kolumna < Kolumna2; kolumna++)
+                {
+                    ICell komorka = rzad.GetCell(kolumna);
+                    if (komorka == null || komorka.CellType == CellType.Blank)
+                    {
+                        continue;
+                    }
+                    if (wartosc == null)
+                    {
+                        wartosc = komorka.CellType == CellType.Numeric ? (object)komorka.NumericCellValue : komorka.StringCellValue;
+                        styl = komorka.CellStyle;
+                    }
+                    komorka.SetBlank();
+                }
+            }
+            if (wartosc != null)
+            {
+                UstawWartosc(wartosc);
+                arkusz.GetRow(Wiersz1 - 1).GetCell(Kolumna1 - 1).CellStyle = styl;
+            }
             arkusz.AddMergedRegion(new CellRangeAddress(Wiersz1 - 1, Wiersz2 - 1, Kolumna1 - 1, Kolumna2 - 1));
         }
 

@@ -114,7 +114,7 @@ namespace GWOP2Excel.Tests
             Assert.Equal(new object[] { 2.0, "2024-01-01", "2024-03-31", "Usługa FV/2" }, Dane.Komorki(arkusz, "A9", "F9", "G9", "H9"));
             Assert.Equal(new object[] { null, "2024-04-05" }, Dane.Komorki(arkusz, "A10", "E10"));
             Assert.Equal(new object[] { 3.0, "FV/3" }, Dane.Komorki(arkusz, "A11", "B11"));
-            Assert.Equal(new object[] { "suma ogółem w PLN", 6345.5, 6000.5, 5845.25, 345.0 }, Dane.Komorki(arkusz, "H12", "I12", "J12", "K12", "L12"));
+            Assert.Equal(new object[] { "suma ogółem w PLN", null, 6345.5, 6000.5, 5845.25, 345.0 }, Dane.Komorki(arkusz, "A12", "H12", "I12", "J12", "K12", "L12"));
         }
 
         [Fact]
@@ -128,7 +128,7 @@ namespace GWOP2Excel.Tests
             Assert.Equal("TAB 1A", skoroszyt.GetSheetName(0));
             Assert.Equal("TAB 1B", skoroszyt.GetSheetName(1));
             ISheet tab1a = skoroszyt.GetSheet("TAB 1A");
-            Assert.Equal(new object[] { "Okres", "okres 1", "12", "20", "okres 2", null, "20", "14", "34" }, Dane.Komorki(tab1a, "A1", "A2", "B2", "D2", "A3", "K2", "K3", "L3", "M3"));
+            Assert.Equal(new object[] { "Okres", "okres 1", "12", "20", "okres 2", "20", "14", "34", null, null, null }, Dane.Komorki(tab1a, "A1", "A2", "B2", "D2", "A3", "K2", "L2", "M2", "K3", "L3", "M3"));
             ISheet tab1b = skoroszyt.GetSheet("TAB 1B");
             Assert.Equal(new object[] { "Okres", "okres 1", "4", "2", "1", "3", "3", "6" }, Dane.Komorki(tab1b, "A1", "A2", "B2", "E2", "H2", "Q2", "R2", "S2"));
         }
