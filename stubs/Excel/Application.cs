@@ -22,6 +22,12 @@ namespace Microsoft.Office.Interop.Excel
         {
             return ActiveWorkbook.Arkusz(ActiveWorkbook.Skoroszyt.ActiveSheetIndex).get_Range(Cell1, Cell2);
         }
+
+        // Excel kończy pracę; tu nie ma procesu, zwalniany jest tylko aktywny skoroszyt
+        public void Quit()
+        {
+            ActiveWorkbook = null;
+        }
     }
 
     public class Window

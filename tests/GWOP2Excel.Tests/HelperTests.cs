@@ -128,7 +128,7 @@ namespace GWOP2Excel.Tests
             Assert.Equal("TAB 1A", skoroszyt.GetSheetName(0));
             Assert.Equal("TAB 1B", skoroszyt.GetSheetName(1));
             ISheet tab1a = skoroszyt.GetSheet("TAB 1A");
-            Assert.Equal(new object[] { "Okres", "okres 1", "12", "20", "okres 2", "20", "14", "34", null, null, null }, Dane.Komorki(tab1a, "A1", "A2", "B2", "D2", "A3", "K2", "L2", "M2", "K3", "L3", "M3"));
+            Assert.Equal(new object[] { "Okres", "okres 1", "12", "20", "okres 2", "14", "9", "23", null, null, null }, Dane.Komorki(tab1a, "A1", "A2", "B2", "D2", "A3", "K2", "L2", "M2", "K3", "L3", "M3"));
             ISheet tab1b = skoroszyt.GetSheet("TAB 1B");
             Assert.Equal(new object[] { "Okres", "okres 1", "4", "2", "1", "3", "3", "6" }, Dane.Komorki(tab1b, "A1", "A2", "B2", "E2", "H2", "Q2", "R2", "S2"));
         }
@@ -140,7 +140,7 @@ namespace GWOP2Excel.Tests
             Helper.EksportZalacznik2ToTemplate(plik, Dane.WniosekZalacznik2());
 
             HSSFWorkbook skoroszyt = Dane.Czytaj(plik);
-            Assert.Equal(new object[] { "12", "20", "Komentarz 1A" }, Dane.Komorki(skoroszyt.GetSheetAt(0), "B11", "B12", "B13"));
+            Assert.Equal(new object[] { "12", "20", null, "14", "9", "23", "Komentarz 1A" }, Dane.Komorki(skoroszyt.GetSheetAt(0), "B11", "B12", "K11", "K12", "L12", "M12", "B13"));
             Assert.Equal(new object[] { "4", "6" }, Dane.Komorki(skoroszyt.GetSheetAt(1), "B21", "S21"));
             Assert.Equal(new object[] { "Bezrobotni", "7", "11" }, Dane.Komorki(skoroszyt.GetSheetAt(2), "B15", "C15", "E15"));
             Assert.Equal(new object[] { "15-24", "5" }, Dane.Komorki(skoroszyt.GetSheetAt(3), "B14", "E14"));

@@ -57,15 +57,16 @@ namespace GWOP2Excel.Tests
         }
 
         [Fact]
-        public void Kontynuuja_1A1B_SumaPrzeplywowZaOkresy()
+        public void Kontynuuja_1A1B_ZWierszaOdPoczatkuRealizacjiNieSumaOkresow()
         {
             CWniosek wniosek = new CWniosek();
             wniosek.Pozycje_Zal2_1a.Add(new CZal2_1aPozycja { Rozpoczely_K = 10, Rozpoczely_M = 20, Zakonczyly_K = 1, Zakonczyly_M = 2, Przerwaly_K = 3, Przerwaly_M = 4 });
             wniosek.Pozycje_Zal2_1a.Add(new CZal2_1aPozycja { Rozpoczely_K = 5, Rozpoczely_M = 6, Zakonczyly_K = 1, Zakonczyly_M = 1, Przerwaly_K = 1, Przerwaly_M = 1 });
+            wniosek.Pozycje_Zal2_1b.Add(new CZal2_1bPozycja { Rozpoczely_K = 1, Rozpoczely_M = 2 });
             wniosek.Pozycje_Zal2_1b.Add(new CZal2_1bPozycja { Rozpoczely_K = 10, Rozpoczely_M = 20, Powrocily_PoZakonczeniu_K = 2, Powrocily_PoZakonczeniu_M = 3,
                 Powrocily_PoPrzerwaniu_K = 4, Powrocily_PoPrzerwaniu_M = 5, Zakonczyly_K = 1, Zakonczyly_M = 2, Przerwaly_K = 3, Przerwaly_M = 4 });
 
-            Assert.Equal(new[] { 9, 18, 27 }, new[] { wniosek.Zal2_1a_Kontynuuja_K, wniosek.Zal2_1a_Kontynuuja_M, wniosek.Zal2_1a_Kontynuuja_O });
+            Assert.Equal(new[] { 3, 4, 7 }, new[] { wniosek.Zal2_1a_Kontynuuja_K, wniosek.Zal2_1a_Kontynuuja_M, wniosek.Zal2_1a_Kontynuuja_O });
             Assert.Equal(new[] { 12, 22, 34 }, new[] { wniosek.Zal2_1b_Kontynuuja_K, wniosek.Zal2_1b_Kontynuuja_M, wniosek.Zal2_1b_Kontynuuja_O });
         }
 

@@ -121,6 +121,7 @@ namespace GWOP2Excel
                 }
                
                 excelWorkBook.Close(true, fileName, System.Type.Missing);
+                excelApp.Quit();
             }                   
             catch (Exception ex)
             {
@@ -410,6 +411,7 @@ namespace GWOP2Excel
                     Type.Missing, Type.Missing, Type.Missing, Type.Missing, System.Reflection.Missing.Value
                 );
                 excelWorkBook.Close(true, fileName, Type.Missing);
+                excelApp.Quit();
             }
             catch (System.Runtime.InteropServices.COMException comEx)
             {
@@ -437,7 +439,7 @@ namespace GWOP2Excel
             FillCellData(ref excelWorkSheet, wiersz,komorka++, pozycja.Przerwaly_M.ToString());
             FillCellData(ref excelWorkSheet, wiersz,komorka++, pozycja.Przerwaly_O.ToString());
 
-            if (wiersz == 9)
+            if (wiersz == 12)
             {
                 FillCellData(ref excelWorkSheet, wiersz,komorka++, pozycja.PARENT.Zal2_1a_Kontynuuja_K.ToString(),false);
                 FillCellData(ref excelWorkSheet, wiersz,komorka++, pozycja.PARENT.Zal2_1a_Kontynuuja_M.ToString(),false);
@@ -649,6 +651,7 @@ namespace GWOP2Excel
                 excelWorkSheet.Application.ActiveWindow.SplitColumn = 2;
                 excelWorkSheet.Application.ActiveWindow.FreezePanes = true;
                 excelWorkBook.Close(true, fileName, Type.Missing);
+                excelApp.Quit();
             }
             catch (System.Runtime.InteropServices.COMException comEx)
             {
@@ -733,6 +736,7 @@ namespace GWOP2Excel
                 FormatujStopkeInstytucje(excelWorkSheet, wiersz);
                 excelWorkSheet.get_Range(excelWorkSheet.Cells[wiersz, 1], excelWorkSheet.Cells[wiersz, 8]).Merge(System.Reflection.Missing.Value);
                 excelWorkBook.Close(true, fileName, Type.Missing);
+                excelApp.Quit();
             }
             catch (System.Runtime.InteropServices.COMException comEx)
             {
@@ -1470,6 +1474,7 @@ namespace GWOP2Excel
                 }
 
                 excelWorkBook.Close(true, FileName, Type.Missing);
+                excelApp.Quit();
             }
 
             catch (Exception ex)

@@ -32,18 +32,19 @@ namespace GWOPObj
             get { return Pozycje_Zal2_6.FindAll(p => p.Wiersz != -1); }
         }
 
-        public int Zal2_1a_Kontynuuja_K { get { return Pozycje_Zal2_1a.Sum(p => p.Rozpoczely_K - p.Zakonczyly_K - p.Przerwaly_K); } }
-        public int Zal2_1a_Kontynuuja_M { get { return Pozycje_Zal2_1a.Sum(p => p.Rozpoczely_M - p.Zakonczyly_M - p.Przerwaly_M); } }
+        // kontynuujący na koniec okresu: z ostatniego wiersza (od początku realizacji projektu), nie suma okresów
+        public int Zal2_1a_Kontynuuja_K { get { return Pozycje_Zal2_1a.Skip(Pozycje_Zal2_1a.Count - 1).Sum(p => p.Rozpoczely_K - p.Zakonczyly_K - p.Przerwaly_K); } }
+        public int Zal2_1a_Kontynuuja_M { get { return Pozycje_Zal2_1a.Skip(Pozycje_Zal2_1a.Count - 1).Sum(p => p.Rozpoczely_M - p.Zakonczyly_M - p.Przerwaly_M); } }
         public int Zal2_1a_Kontynuuja_O { get { return Zal2_1a_Kontynuuja_K + Zal2_1a_Kontynuuja_M; } }
 
         public int Zal2_1b_Kontynuuja_K
         {
-            get { return Pozycje_Zal2_1b.Sum(p => p.Rozpoczely_K + p.Powrocily_PoZakonczeniu_K + p.Powrocily_PoPrzerwaniu_K - p.Zakonczyly_K - p.Przerwaly_K); }
+            get { return Pozycje_Zal2_1b.Skip(Pozycje_Zal2_1b.Count - 1).Sum(p => p.Rozpoczely_K + p.Powrocily_PoZakonczeniu_K + p.Powrocily_PoPrzerwaniu_K - p.Zakonczyly_K - p.Przerwaly_K); }
         }
 
         public int Zal2_1b_Kontynuuja_M
         {
-            get { return Pozycje_Zal2_1b.Sum(p => p.Rozpoczely_M + p.Powrocily_PoZakonczeniu_M + p.Powrocily_PoPrzerwaniu_M - p.Zakonczyly_M - p.Przerwaly_M); }
+            get { return Pozycje_Zal2_1b.Skip(Pozycje_Zal2_1b.Count - 1).Sum(p => p.Rozpoczely_M + p.Powrocily_PoZakonczeniu_M + p.Powrocily_PoPrzerwaniu_M - p.Zakonczyly_M - p.Przerwaly_M); }
         }
 
         public int Zal2_1b_Kontynuuja_O { get { return Zal2_1b_Kontynuuja_K + Zal2_1b_Kontynuuja_M; } }
