@@ -175,7 +175,7 @@ namespace GWOP2Excel.Tests
                 new object[] { lista[1].LP, lista[1].NUMER_DOKUMENTU, lista[1].NUMER_INNY, lista[1].DOKUMENT_DATA_WYSTAWIENIA, lista[1].DATA_ZAPLATY_TEKST_2_XLS,
                     lista[1].NAZWA_TOWARU, lista[1].KWOTA_BRUTTO, lista[1].KWOTA_NETTO, lista[1].KWOTA_KWAL, lista[1].KWOTA_VAT });
             Assert.Equal("Zadanie B", lista[2].NUMER_DOKUMENTU);
-            Assert.Equal(new[] { "FV/11", "FV/12" }, new[] { lista[3].NUMER_DOKUMENTU, lista[4].NUMER_DOKUMENTU }.OrderBy(n => n));
+            Assert.Equal(new[] { "FV/11", "FV/12" }, new[] { lista[3].NUMER_DOKUMENTU, lista[4].NUMER_DOKUMENTU });
             Assert.Equal(new[] { 2, 3 }, new[] { lista[3].LP, lista[4].LP });
             Assert.Equal("Razem", lista[5].NUMER_DOKUMENTU);
         }

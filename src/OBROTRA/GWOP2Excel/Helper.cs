@@ -1576,6 +1576,7 @@ namespace GWOP2Excel
                             if (parent != null)
                             {
                                 cWniosek.PostepFinansowyPoPriorytecie.Insert(cWniosek.PostepFinansowyPoPriorytecie.IndexOf(parent) + 1, zfp);
+                                parent = zfp; // następny dokument zadania za tym, w kolejności z pliku
                             }
                             else
                             {
