@@ -684,7 +684,7 @@ namespace GWOP2Excel
                 int wiersz = 7;
                 int lp = 1;
                 decimal brutto, netto, kwal, vat;
-                brutto = netto = kwal = vat = (decimal)0;
+                brutto = netto = kwal = vat = 0;
 
                 foreach (CZestawienieDokumentowPozycja pozycja in cWniosek.ZestawienieDokumentow)
                 {
@@ -708,7 +708,7 @@ namespace GWOP2Excel
                         if (pozycja.KWOTA_KWAL.HasValue) kwal += pozycja.KWOTA_KWAL.Value;
                         if (pozycja.KWOTA_VAT.HasValue) vat += pozycja.KWOTA_VAT.Value;
 
-                        foreach (global::GWOPObj.CDataPozycja dataPozycja in pozycja.DataZaplaty)
+                        foreach (CDataPozycja dataPozycja in pozycja.DataZaplaty)
                         {
                             excelWorkSheet.Cells[wiersz, 5] = dataPozycja.DATA.HasValue ? dataPozycja.DATA.Value.ToString("yyyy-MM-dd", DateTimeFormatInfo.InvariantInfo) : string.Empty;
                             excelWorkSheet.Cells[wiersz, 6] = dataPozycja.DATA_OD.HasValue ? dataPozycja.DATA_OD.Value.ToString("yyyy-MM-dd", DateTimeFormatInfo.InvariantInfo) : string.Empty;
@@ -760,8 +760,8 @@ namespace GWOP2Excel
             r = workSheet.Application.get_Range(string.Format("E{0}", wiersz), string.Format("G{0}", wiersz));
             try
             {
-                r.Borders[XlBordersIndex.xlInsideHorizontal].Color = ((System.Drawing.Color.Black)).ToArgb();
-                r.Borders[XlBordersIndex.xlInsideVertical].Color = ((System.Drawing.Color.Black)).ToArgb();
+                r.Borders[XlBordersIndex.xlInsideHorizontal].Color = System.Drawing.Color.Black.ToArgb();
+                r.Borders[XlBordersIndex.xlInsideVertical].Color = System.Drawing.Color.Black.ToArgb();
             }
             catch { };
             r.Borders[XlBordersIndex.xlInsideHorizontal].Weight = XlBorderWeight.xlThin;
@@ -774,8 +774,8 @@ namespace GWOP2Excel
             Range r = workSheet.Application.get_Range(string.Format("A{0}", wiersz), string.Format("H{0}", wiersz));
             try
             {
-                r.Borders[XlBordersIndex.xlEdgeBottom].Color = ((System.Drawing.Color.Black)).ToArgb();
-                r.Borders[XlBordersIndex.xlInsideHorizontal].Color = ((System.Drawing.Color.Black)).ToArgb();
+                r.Borders[XlBordersIndex.xlEdgeBottom].Color = System.Drawing.Color.Black.ToArgb();
+                r.Borders[XlBordersIndex.xlInsideHorizontal].Color = System.Drawing.Color.Black.ToArgb();
             }
             catch { };
             r.Borders[XlBordersIndex.xlEdgeBottom].Weight = XlBorderWeight.xlMedium;
@@ -802,12 +802,12 @@ namespace GWOP2Excel
         {
             try
             {
-                range.Borders[XlBordersIndex.xlEdgeBottom].Color = ((System.Drawing.Color.Black)).ToArgb();
-                range.Borders[XlBordersIndex.xlEdgeLeft].Color = ((System.Drawing.Color.Black)).ToArgb();
-                range.Borders[XlBordersIndex.xlEdgeRight].Color = ((System.Drawing.Color.Black)).ToArgb();
-                range.Borders[XlBordersIndex.xlEdgeTop].Color = ((System.Drawing.Color.Black)).ToArgb();
-                range.Borders[XlBordersIndex.xlInsideHorizontal].Color = ((System.Drawing.Color.Black)).ToArgb();
-                range.Borders[XlBordersIndex.xlInsideVertical].Color = ((System.Drawing.Color.Black)).ToArgb();
+                range.Borders[XlBordersIndex.xlEdgeBottom].Color = System.Drawing.Color.Black.ToArgb();
+                range.Borders[XlBordersIndex.xlEdgeLeft].Color = System.Drawing.Color.Black.ToArgb();
+                range.Borders[XlBordersIndex.xlEdgeRight].Color = System.Drawing.Color.Black.ToArgb();
+                range.Borders[XlBordersIndex.xlEdgeTop].Color = System.Drawing.Color.Black.ToArgb();
+                range.Borders[XlBordersIndex.xlInsideHorizontal].Color = System.Drawing.Color.Black.ToArgb();
+                range.Borders[XlBordersIndex.xlInsideVertical].Color = System.Drawing.Color.Black.ToArgb();
             }
             catch { };
 
@@ -945,7 +945,7 @@ namespace GWOP2Excel
                             break;
                         }
                         fileRow++;
-                        worker.ReportProgress(Convert.ToInt32(fileRow * 100 / sheet.Rows.Count));
+                        worker.ReportProgress(fileRow * 100 / sheet.Rows.Count);
 
                         string zadanie_tekst = Convert.ToString(row[KOLUMNA_ZADANIE]);
 
@@ -1288,7 +1288,7 @@ namespace GWOP2Excel
                             if (numer_dokumentu != "")
                             {
 
-                                CZestawienieDokumentowPozycja zfp = null; ;
+                                CZestawienieDokumentowPozycja zfp = null;
                                 if (parent.FLAGA_ZADANIE)
                                 {
                                     zfp = cWniosek.DodajDokumentDoZestawienia(parent);
