@@ -237,9 +237,9 @@ namespace GWOP2Excel
         {
             FillCellData(ref excelWorkSheet, rowIndex, colIndex, value, true);
         }
-        private static void FillCellData(ref Worksheet excelWorkSheet, int rowIndex, int colIndex, string value, bool withRightAligmnet)
+        private static void FillCellData(ref Worksheet excelWorkSheet, int rowIndex, int colIndex, string value, bool withRightAlignment)
         {
-            if (withRightAligmnet)
+            if (withRightAlignment)
             {
                 ((Range)excelWorkSheet.Cells[rowIndex, colIndex]).HorizontalAlignment = XlHAlign.xlHAlignRight;
             }
@@ -1170,19 +1170,19 @@ namespace GWOP2Excel
                                 }
                                 else
                                 {
-                                    bool isLineEmpty = false;
+                                    bool isLineNotEmpty = false;
                                     foreach (Object obj in row.ItemArray)
                                     {
                                         if (!(obj.ToString() == "" || obj.ToString() == "0"))
                                         {
-                                            isLineEmpty = true;
+                                            isLineNotEmpty = true;
                                             break;
                                         }
                                     }
 
                                     if (lineNumberFirstTaskRow != lineNumber)
                                     {
-                                        if (isLineEmpty)
+                                        if (isLineNotEmpty)
                                         {
                                             processStatistics.AddError(lineNumber, KOLUMNA_NUMER_DOKUMENTU, "Brak wartości");
                                         }
@@ -1419,19 +1419,19 @@ namespace GWOP2Excel
                             {
                                 pageSize++;
                                 {
-                                    bool isLineEmpty = false;
+                                    bool isLineNotEmpty = false;
                                     foreach (Object obj in row.ItemArray)
                                     {
                                         if (!(obj.ToString() == "" || obj.ToString() == "0"))
                                         {
-                                            isLineEmpty = true;
+                                            isLineNotEmpty = true;
                                             break;
                                         }
                                     }
 
                                     if (lineNumberFirstTaskRow != lineNumber)
                                     {
-                                        if (isLineEmpty)
+                                        if (isLineNotEmpty)
                                         {
                                             processStatistics.AddError(lineNumber, KOLUMNA_NUMER_DOKUMENTU, "Brak wartości");
                                         }
@@ -1468,7 +1468,7 @@ namespace GWOP2Excel
 
                     if (pozycja.FLAGA_ZADANIE)
                     {
-                        excelWorkSheet.Cells[wiersz, KOLUMNA_NUMER_DOKUMENTU] = "";
+                        excelWorkSheet.Cells[wiersz, KOLUMNA_NUMER_DOKUMENTU_IG] = "";
                         wiersz++;
                     }
                 }
