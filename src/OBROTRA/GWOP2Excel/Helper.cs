@@ -578,8 +578,7 @@ namespace GWOP2Excel
 
             foreach (FileInfo fi in oFileInfo)
             {
-                string fullPath = fi.FullName;
-                return fullPath;
+                return fi.FullName;
             }
 
             return "";
@@ -693,8 +692,7 @@ namespace GWOP2Excel
                     if (pozycja.FLAGA_ZADANIE_DOKUMENT || pozycja.FLAGA_KOSZTY_POSREDNIE_DOKUMENT)
                     {
                         excelWorkSheet.Cells[wiersz, 1] = lp;
-                        string range = string.Format("B{0}", wiersz);
-                        excelWorkSheet.get_Range(range).NumberFormat = "@";
+                        excelWorkSheet.get_Range(string.Format("B{0}", wiersz)).NumberFormat = "@";
                         excelWorkSheet.Cells[wiersz, 2] = pozycja.NUMER_DOKUMENTU;
                         excelWorkSheet.Cells[wiersz, 3] = pozycja.NUMER_INNY;
                         excelWorkSheet.Cells[wiersz, 4] = pozycja.DOKUMENT_DATA_WYSTAWIENIA.HasValue ? pozycja.DOKUMENT_DATA_WYSTAWIENIA.Value.ToString("yyyy-MM-dd", DateTimeFormatInfo.InvariantInfo) : string.Empty;
@@ -858,8 +856,7 @@ namespace GWOP2Excel
             {
                 excelWorkSheet.Cells[wiersz, KOLUMNA_CROSS] = pozycja.CROSS_FINANCING_2_XLS;
                 excelWorkSheet.Cells[wiersz, KOLUMNA_ZADANIA_ZLECONE] = pozycja.ZADANIA_ZLECONE_2_XLS;
-                string range = string.Format("B{0}", wiersz);
-                excelWorkSheet.get_Range(range).NumberFormat = "@";
+                excelWorkSheet.get_Range(string.Format("B{0}", wiersz)).NumberFormat = "@";
                 excelWorkSheet.Cells[wiersz, KOLUMNA_NUMER_DOKUMENTU] = pozycja.NUMER_DOKUMENTU;
                 excelWorkSheet.Cells[wiersz, KOLUMNA_NUMER_INNY] = pozycja.NUMER_INNY;
 
@@ -990,8 +987,7 @@ namespace GWOP2Excel
 
                                     if (row[KOLUMNA_NUMER_INNY] != DBNull.Value)
                                     {
-                                        string number = Convert.ToString(row[KOLUMNA_NUMER_INNY]);
-                                        zfp.NUMER_INNY = number;
+                                        zfp.NUMER_INNY = Convert.ToString(row[KOLUMNA_NUMER_INNY]);
                                     }
                                     else
                                     {
@@ -1022,8 +1018,7 @@ namespace GWOP2Excel
                                             String brutto = row[KOLUMNA_BRUTTO + zlecone].ToString();
                                             if (Utils.CzyDwaZnakiPoPrzecinku(brutto))
                                             {
-                                                decimal decKW_brutto = Convert.ToDecimal(brutto);
-                                                zfp.KWOTA_BRUTTO = decKW_brutto;
+                                                zfp.KWOTA_BRUTTO = Convert.ToDecimal(brutto);
                                             }
                                             else
                                             {
@@ -1047,8 +1042,7 @@ namespace GWOP2Excel
                                             String netto = row[KOLUMNA_NETTO + zlecone].ToString();
                                             if (Utils.CzyDwaZnakiPoPrzecinku(netto))
                                             {
-                                                decimal decKW_netto = Convert.ToDecimal(netto);
-                                                zfp.KWOTA_NETTO = decKW_netto;
+                                                zfp.KWOTA_NETTO = Convert.ToDecimal(netto);
                                             }
                                             else
                                             {
@@ -1069,8 +1063,7 @@ namespace GWOP2Excel
                                             String kwal = row[KOLUMNA_WYD_KWAL + zlecone].ToString();
                                             if (Utils.CzyDwaZnakiPoPrzecinku(kwal))
                                             {
-                                                decimal decKW_kwal = Convert.ToDecimal(kwal);
-                                                zfp.KWOTA_KWAL = decKW_kwal;
+                                                zfp.KWOTA_KWAL = Convert.ToDecimal(kwal);
                                             }
                                             else
                                             {
@@ -1091,8 +1084,7 @@ namespace GWOP2Excel
                                             string vat = row[KOLUMNA_VAT + zlecone].ToString();
                                             if (Utils.CzyDwaZnakiPoPrzecinku(vat))
                                             {
-                                                decimal decKW_vat = Convert.ToDecimal(vat);
-                                                zfp.KWOTA_VAT = decKW_vat;
+                                                zfp.KWOTA_VAT = Convert.ToDecimal(vat);
                                             }
                                             else
                                             {
@@ -1123,8 +1115,7 @@ namespace GWOP2Excel
                                     {
                                         if (row[KOLUMNA_DATA_WYSTAWIENIA] != DBNull.Value)
                                         {
-                                            string dok_data_wystawienia = Convert.ToString(row[KOLUMNA_DATA_WYSTAWIENIA]);
-                                            zfp.DOKUMENT_DATA_WYSTAWIENIA = CConvert.StringToDate(dok_data_wystawienia);
+                                            zfp.DOKUMENT_DATA_WYSTAWIENIA = CConvert.StringToDate(Convert.ToString(row[KOLUMNA_DATA_WYSTAWIENIA]));
                                         }
                                     }
                                     catch (Exception ex) { processStatistics.AddError(lineNumber, KOLUMNA_DATA_WYSTAWIENIA, ex.Message); }
@@ -1133,8 +1124,7 @@ namespace GWOP2Excel
                                     {
                                         if (row[KOLUMNA_DATA_ZAPLATY] != DBNull.Value)
                                         {
-                                            string dataZaplaty = Convert.ToString(row[KOLUMNA_DATA_ZAPLATY]);
-                                            zfp.DATA_ZAPLATY_TEKST_2_XLS = dataZaplaty;
+                                            zfp.DATA_ZAPLATY_TEKST_2_XLS = Convert.ToString(row[KOLUMNA_DATA_ZAPLATY]);
                                         }
                                     }
                                     catch (Exception ex) { processStatistics.AddError(lineNumber, KOLUMNA_DATA_ZAPLATY, ex.Message); }
@@ -1143,8 +1133,7 @@ namespace GWOP2Excel
                                     {
                                         if (row[KOLUMNA_CROSS] != DBNull.Value)
                                         {
-                                            string cross = Convert.ToString(row[KOLUMNA_CROSS]);
-                                            zfp.CROSS_FINANCING_2_XLS = cross;
+                                            zfp.CROSS_FINANCING_2_XLS = Convert.ToString(row[KOLUMNA_CROSS]);
                                         }
                                     }
                                     else
@@ -1157,8 +1146,7 @@ namespace GWOP2Excel
                                         {
                                             if (row[KOLUMNA_ZADANIA_ZLECONE] != DBNull.Value)
                                             {
-                                                string zadania_zlecone = Convert.ToString(row[KOLUMNA_ZADANIA_ZLECONE]);
-                                                zfp.ZADANIA_ZLECONE_2_XLS = zadania_zlecone;
+                                                zfp.ZADANIA_ZLECONE_2_XLS = Convert.ToString(row[KOLUMNA_ZADANIA_ZLECONE]);
 
                                             }
                                         }
@@ -1302,22 +1290,19 @@ namespace GWOP2Excel
 
                                 if (row[KOLUMNA_NUMER_INNY] != DBNull.Value)
                                 {
-                                    string number = Convert.ToString(row[KOLUMNA_NUMER_INNY]);
-                                    zfp.NUMER_INNY = number;
+                                    zfp.NUMER_INNY = Convert.ToString(row[KOLUMNA_NUMER_INNY]);
                                 }
 
                                 if (row[KOLUMNA_NAZWA_TOWARU] != DBNull.Value)
                                 {
-                                    string nazwa = Convert.ToString(row[KOLUMNA_NAZWA_TOWARU]);
-                                    zfp.NAZWA_TOWARU = nazwa;
+                                    zfp.NAZWA_TOWARU = Convert.ToString(row[KOLUMNA_NAZWA_TOWARU]);
                                 }
 
                                 try
                                 {
                                     if (row[KOLUMNA_BRUTTO] != DBNull.Value)
                                     {
-                                        decimal decKW_brutto = Convert.ToDecimal(row[KOLUMNA_BRUTTO]);
-                                        zfp.KWOTA_BRUTTO = decKW_brutto;
+                                        zfp.KWOTA_BRUTTO = Convert.ToDecimal(row[KOLUMNA_BRUTTO]);
                                     }
                                     else
                                     {
@@ -1333,8 +1318,7 @@ namespace GWOP2Excel
                                 {
                                     if (row[KOLUMNA_NETTO] != DBNull.Value)
                                     {
-                                        decimal decKW_netto = Convert.ToDecimal(row[KOLUMNA_NETTO]);
-                                        zfp.KWOTA_NETTO = decKW_netto;
+                                        zfp.KWOTA_NETTO = Convert.ToDecimal(row[KOLUMNA_NETTO]);
                                     }
                                     else
                                     {
@@ -1346,8 +1330,7 @@ namespace GWOP2Excel
                                 {
                                     if (row[KOLUMNA_WYD_KWAL] != DBNull.Value)
                                     {
-                                        decimal decKW_kwal = Convert.ToDecimal(row[KOLUMNA_WYD_KWAL]);
-                                        zfp.KWOTA_KWAL = decKW_kwal;
+                                        zfp.KWOTA_KWAL = Convert.ToDecimal(row[KOLUMNA_WYD_KWAL]);
                                     }
                                     else
                                     {
@@ -1359,8 +1342,7 @@ namespace GWOP2Excel
                                 {
                                     if (row[KOLUMNA_VAT] != DBNull.Value)
                                     {
-                                        decimal decKW_vat = Convert.ToDecimal(row[KOLUMNA_VAT]);
-                                        zfp.KWOTA_VAT = decKW_vat;
+                                        zfp.KWOTA_VAT = Convert.ToDecimal(row[KOLUMNA_VAT]);
                                     }
                                     else
                                     {
@@ -1385,8 +1367,7 @@ namespace GWOP2Excel
                                 {
                                     if (row[KOLUMNA_DATA_WYSTAWIENIA] != DBNull.Value)
                                     {
-                                        string dok_data_wystawienia = Convert.ToString(row[KOLUMNA_DATA_WYSTAWIENIA]);
-                                        zfp.DOKUMENT_DATA_WYSTAWIENIA = CConvert.StringToDate(dok_data_wystawienia);
+                                        zfp.DOKUMENT_DATA_WYSTAWIENIA = CConvert.StringToDate(Convert.ToString(row[KOLUMNA_DATA_WYSTAWIENIA]));
                                     }
                                 }
                                 catch (Exception ex) { processStatistics.AddError(lineNumber, KOLUMNA_DATA_WYSTAWIENIA, ex.Message); }
@@ -1395,8 +1376,7 @@ namespace GWOP2Excel
                                 {
                                     if (row[KOLUMNA_DATA_ZAPLATY] != DBNull.Value)
                                     {
-                                        string dataZaplaty = Convert.ToString(row[KOLUMNA_DATA_ZAPLATY]);
-                                        zfp.DATA_ZAPLATY_TEKST_2_XLS = dataZaplaty;
+                                        zfp.DATA_ZAPLATY_TEKST_2_XLS = Convert.ToString(row[KOLUMNA_DATA_ZAPLATY]);
                                     }
                                 }
                                 catch (Exception ex) { processStatistics.AddError(lineNumber, KOLUMNA_DATA_ZAPLATY, ex.Message); }
@@ -1405,8 +1385,7 @@ namespace GWOP2Excel
                                 {
                                     if (row[KOLUMNA_CROSS] != DBNull.Value)
                                     {
-                                        string cross = Convert.ToString(row[KOLUMNA_CROSS]);
-                                        zfp.CROSS_FINANCING_2_XLS = cross;
+                                        zfp.CROSS_FINANCING_2_XLS = Convert.ToString(row[KOLUMNA_CROSS]);
                                     }
                                 }
                                 else
@@ -1587,22 +1566,19 @@ namespace GWOP2Excel
 
                             if (row[KOLUMNA_NUMER_INNY_IG] != DBNull.Value)
                             {
-                                string number = Convert.ToString(row[KOLUMNA_NUMER_INNY_IG]);
-                                zfp.NUMER_INNY = number;
+                                zfp.NUMER_INNY = Convert.ToString(row[KOLUMNA_NUMER_INNY_IG]);
                             }
 
                             if (row[KOLUMNA_NAZWA_TOWARU_IG] != DBNull.Value)
                             {
-                                string nazwa = Convert.ToString(row[KOLUMNA_NAZWA_TOWARU_IG]);
-                                zfp.NAZWA_TOWARU = nazwa;
+                                zfp.NAZWA_TOWARU = Convert.ToString(row[KOLUMNA_NAZWA_TOWARU_IG]);
                             }
 
                             try
                             {
                                 if (row[KOLUMNA_BRUTTO_IG] != DBNull.Value)
                                 {
-                                    decimal decKW_brutto = Convert.ToDecimal(row[KOLUMNA_BRUTTO_IG]);
-                                    zfp.KWOTA_BRUTTO = decKW_brutto;
+                                    zfp.KWOTA_BRUTTO = Convert.ToDecimal(row[KOLUMNA_BRUTTO_IG]);
                                 }
                             }
                             catch { MessageBox.Show("Nie udało się wstawić wartości brutto - sprawdź, czy wprowadzono ją prawidłowo"); }
@@ -1611,8 +1587,7 @@ namespace GWOP2Excel
                             {
                                 if (row[KOLUMNA_NETTO_IG] != DBNull.Value)
                                 {
-                                    decimal decKW_netto = Convert.ToDecimal(row[KOLUMNA_NETTO_IG]);
-                                    zfp.KWOTA_NETTO = decKW_netto;
+                                    zfp.KWOTA_NETTO = Convert.ToDecimal(row[KOLUMNA_NETTO_IG]);
                                 }
                             }
                             catch { MessageBox.Show("Nie udało się wstawić wartości netto - sprawdź, czy wprowadzono ją prawidłowo"); }
@@ -1621,8 +1596,7 @@ namespace GWOP2Excel
                             {
                                 if (row[KOLUMNA_WYD_KWAL_IG] != DBNull.Value)
                                 {
-                                    decimal decKW_kwal = Convert.ToDecimal(row[KOLUMNA_WYD_KWAL_IG]);
-                                    zfp.KWOTA_KWAL = decKW_kwal;
+                                    zfp.KWOTA_KWAL = Convert.ToDecimal(row[KOLUMNA_WYD_KWAL_IG]);
                                 }
                             }
                             catch { MessageBox.Show("Nie udało się wstawić kwoty wydatków kwalifikolwanych - sprawdź, czy wprowadzono ją prawidłowo"); }
@@ -1631,8 +1605,7 @@ namespace GWOP2Excel
                             {
                                 if (row[KOLUMNA_VAT_IG] != DBNull.Value)
                                 {
-                                    decimal decKW_vat = Convert.ToDecimal(row[KOLUMNA_VAT_IG]);
-                                    zfp.KWOTA_VAT = decKW_vat;
+                                    zfp.KWOTA_VAT = Convert.ToDecimal(row[KOLUMNA_VAT_IG]);
                                 }
                             }
                             catch { MessageBox.Show("Nie udało się wstawić wartości VAT - sprawdź, czy wprowadzono ją prawidłowo"); }
@@ -1641,8 +1614,7 @@ namespace GWOP2Excel
                             {
                                 try
                                 {
-                                    string dok_data_wystawienia = Convert.ToString(row[KOLUMNA_DATA_WYSTAWIENIA_IG]);
-                                    zfp.DOKUMENT_DATA_WYSTAWIENIA = CConvert.StringToDate(dok_data_wystawienia);
+                                    zfp.DOKUMENT_DATA_WYSTAWIENIA = CConvert.StringToDate(Convert.ToString(row[KOLUMNA_DATA_WYSTAWIENIA_IG]));
                                 }
                                 catch { MessageBox.Show("Nie udało się wstawić daty wystawienia dokumentu - sprawdź, czy wprowadzono ją w formacie 'RRRR.MM.DD'"); }
                             }
@@ -1651,8 +1623,7 @@ namespace GWOP2Excel
                             {
                                 try
                                 {
-                                    string dataZaplaty = Convert.ToString(row[KOLUMNA_DATA_ZAPLATY_IG]);
-                                    zfp.DATA_ZAPLATY_TEKST_2_XLS = dataZaplaty;
+                                    zfp.DATA_ZAPLATY_TEKST_2_XLS = Convert.ToString(row[KOLUMNA_DATA_ZAPLATY_IG]);
                                 }
                                 catch { MessageBox.Show("Nie udało się wstawić daty zapłaty - sprawdź, czy wprowadzono ją w formacie 'RRRR.MM.DD'"); }
                             }
